@@ -350,7 +350,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>
-    /// Enumerates the document's elements; the stand-in's model has no element types, so
+    /// Enumerates all the document's elements, whatever the view; the model has no element types, so
     /// WhereElementIsNotElementType keeps them all.
     /// </summary>
     public class FilteredElementCollector : IEnumerable<Element>
@@ -384,6 +384,9 @@ namespace Autodesk.Revit.DB
         }
     }
 
+    /// <summary>
+    /// Changes apply at once; the stand-in neither checks for an open transaction nor rolls back.
+    /// </summary>
     public class Transaction : IDisposable
     {
         public Transaction(Document document, string name)

@@ -180,19 +180,20 @@ namespace Autodesk.Revit.DB
         {
             Nombre = nombre;
             valor = valorInterno;
-            StorageType = StorageType.Double;
         }
 
         public Parameter(string nombre, string texto)
         {
             Nombre = nombre;
             valor = texto;
-            StorageType = StorageType.String;
         }
 
         internal string Nombre { get; }
 
-        public StorageType StorageType { get; }
+        public StorageType StorageType
+        {
+            get { return valor is double ? StorageType.Double : StorageType.String; }
+        }
 
         public double AsDouble()
         {

@@ -376,8 +376,8 @@ namespace BelvaLin.Rutinas
         }
 
         /// <summary>
-        /// Accepts an already-numeric value or text parsed with invariant culture; anything else,
-        /// including null or failed parses, returns 0.
+        /// Accepts an already-numeric value or text parsed with invariant culture after turning
+        /// comma decimals into dots; anything else, including null or failed parses, returns 0.
         /// </summary>
         private static double ParsearDoubleSeguro(object valor)
         {
@@ -388,7 +388,7 @@ namespace BelvaLin.Rutinas
 
             if (valor is string s)
             {
-                if (double.TryParse(s, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double parsed))
+                if (double.TryParse(s.Replace(',', '.'), System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out double parsed))
                 {
                     return parsed;
                 }

@@ -80,6 +80,7 @@ namespace BelvaLin.Rutinas.Tests
         public void ParsearDoubleSeguro_LeeTextoInvarianteYDaCeroSiNoPuede()
         {
             Assert.Equal(0.5, (double)Llamar("ParsearDoubleSeguro", "0.5"));
+            Assert.Equal(0.5, (double)Llamar("ParsearDoubleSeguro", "0,5"));
             Assert.Equal(0.0, (double)Llamar("ParsearDoubleSeguro", "abc"));
         }
     }

@@ -1,11 +1,6 @@
 /*
  * Declares a two-value language choice: Spanish or English.
  */
-using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
-using Autodesk.Revit.DB.Plumbing;
-using Autodesk.Revit.DB.Mechanical;
-
 namespace BelvaLin.Rutinas
 {
     public enum Idioma

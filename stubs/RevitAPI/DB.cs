@@ -1,8 +1,7 @@
 /*
  * Stand-in for Revit's database API (Autodesk.Revit.DB), not Revit: a plain in-memory model with
  * only the types and members that the add-in, its example and its tests call. Geometry is real
- * vector maths; elements live in a Document list and are found by id and category. Electrical and
- * Mechanical hold one member-less class each, for the add-in's usings.
+ * vector maths; elements live in a Document list and are found by id and category.
  */
 using System;
 using System.Collections;
@@ -430,19 +429,5 @@ namespace Autodesk.Revit.DB
 
             return value / 304.8;
         }
-    }
-}
-
-namespace Autodesk.Revit.DB.Electrical
-{
-    public class Conduit
-    {
-    }
-}
-
-namespace Autodesk.Revit.DB.Mechanical
-{
-    public class Duct
-    {
     }
 }

@@ -101,7 +101,7 @@ namespace BelvaLin.Rutinas
             double desfaseX = ParsearDoubleSeguro(resultado[2]);
             double desfaseY = ParsearDoubleSeguro(resultado[3]);
             // Anything other than a boolean true, including null, selects vertical tags.
-            bool orientacion = resultado[4] is bool b && b;
+            bool orientacionHorizontal = resultado[4] is bool b && b;
             // An unparseable diameter becomes 0 mm, which normally matches no pipe and leads to
             // the no-results dialog.
             double diametroObjetivoMm = ParsearDoubleSeguro(diametroStr);
@@ -240,19 +240,19 @@ namespace BelvaLin.Rutinas
             }
 
             // Deduplicates by element id so each original or new piece gets a single tag.
-            List<Element> etiquetasATag = tuberiasAfectadas
+            List<Element> elementosAEtiquetar = tuberiasAfectadas
                 .Cast<Element>()
                 .Concat(elementosResultados)
                 .GroupBy(e => e.Id)
                 .Select(g => g.First())
                 .ToList();
 
-            if (etiquetasATag.Count > 0)
+            if (elementosAEtiquetar.Count > 0)
             {
                 using (Transaction trans = new Transaction(doc, "BelvaLin - Etiquetar cortes"))
                 {
                     trans.Start();
-                    foreach (Element elem in etiquetasATag)
+                    foreach (Element elem in elementosAEtiquetar)
                     {
                         try
                         {
@@ -274,7 +274,7 @@ namespace BelvaLin.Rutinas
                                 new Reference(elem),
                                 false,
                                 TagMode.TM_ADDBY_CATEGORY,
-                                orientacion ? TagOrientation.Horizontal : TagOrientation.Vertical,
+                                orientacionHorizontal ? TagOrientation.Horizontal : TagOrientation.Vertical,
                                 punto);
                         }
                         catch
@@ -301,7 +301,7 @@ namespace BelvaLin.Rutinas
         private static List<XYZ> CalcularPuntosDeCorte(XYZ ps, XYZ pe, List<Line> lineasCorte)
         {
             List<XYZ> puntos = new List<XYZ>();
-            XYZ rx = pe - ps;
+            XYZ vectorTuberia = pe - ps;
 
             foreach (Line lc in lineasCorte)
             {
@@ -324,7 +324,7 @@ namespace BelvaLin.Rutinas
                 }
 
                 normal = normal.Normalize();
-                double denom = normal.DotProduct(rx);
+                double denom = normal.DotProduct(vectorTuberia);
                 // A zero denominator means the pipe runs parallel to the line in plan, so there is
                 // no single crossing.
                 if (Math.Abs(denom) < 1e-9)
@@ -338,7 +338,7 @@ namespace BelvaLin.Rutinas
                     continue;
                 }
 
-                XYZ puntoCorte = ps + rx * tPipe;
+                XYZ puntoCorte = ps + vectorTuberia * tPipe;
                 // Projects the crossing onto the cut line; values from 0 to 1 mean it falls within
                 // the drawn segment.
                 double tLc = (puntoCorte - p0Lc).DotProduct(dirLc) / longitudLc;

@@ -241,7 +241,6 @@ namespace BelvaLin.Rutinas
 
             // Deduplicates by element id so each original or new piece gets a single tag.
             List<Element> elementosAEtiquetar = tuberiasAfectadas
-                .Cast<Element>()
                 .Concat(elementosResultados)
                 .GroupBy(e => e.Id)
                 .Select(g => g.First())
@@ -305,9 +304,8 @@ namespace BelvaLin.Rutinas
 
             foreach (Line lc in lineasCorte)
             {
-                Curve curvaLc = lc;
-                XYZ p0Lc = curvaLc.GetEndPoint(0);
-                XYZ dirLc = curvaLc.GetEndPoint(1) - p0Lc;
+                XYZ p0Lc = lc.GetEndPoint(0);
+                XYZ dirLc = lc.GetEndPoint(1) - p0Lc;
                 double longitudLc = dirLc.GetLength();
                 if (longitudLc < 1e-9)
                 {
